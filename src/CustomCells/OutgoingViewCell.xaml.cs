@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace Dortanex.CustomCells
+{
+    public partial class OutgoingViewCell : ViewCell
+    {
+        public OutgoingViewCell()
+        {
+            // Builds the layout from XAML; the item supplies HorarioFormatado and Texto.
+            InitializeComponent();
+        }
+    }
+}
