@@ -11,6 +11,8 @@ using Dortanex.Helpers;
 using Dortanex.DataServices;
 using Newtonsoft.Json;
 using Dortanex.Models;
+using Dortanex.ViewModels;
+using Dortanex.Views;
 using Realms;
 using Plugin.FirebasePushNotification.Abstractions;
 using Plugin.FirebasePushNotification;
@@ -140,6 +142,30 @@ namespace Dortanex
                 {
                 }
             };
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<StartPage>();
+            containerRegistry.RegisterForNavigation<LoginPage, LoginViewModel>();
+            containerRegistry.RegisterForNavigation<CadastroPage, CadastroViewModel>();
+            containerRegistry.RegisterForNavigation<ConfirmacaoPage, ConfirmacaoViewModel>();
+            containerRegistry.RegisterForNavigation<DocumentosEnvioPage, DocumentosEnvioViewModel>();
+            containerRegistry.RegisterForNavigation<ConversasPage, ConversasViewModel>();
+            containerRegistry.RegisterForNavigation<ContatosPage, ContatosViewModel>();
+            containerRegistry.RegisterForNavigation<MensagensPage, MensagensViewModel>();
+            containerRegistry.RegisterForNavigation<ImagePage, ImageViewModel>();
+            containerRegistry.RegisterForNavigation<MinhaContaPage, MinhaContaViewModel>();
+            containerRegistry.RegisterForNavigation<QualificacoesAcademicasPage, QualificacoesAcademicasViewModel>();
+            containerRegistry.RegisterForNavigation<QualificacaoAcademicaPage, QualificacaoAcademicaViewModel>();
+
+            // IFileHelper and IKeyboardHelper are registered by the platform's initializer.
+            containerRegistry.Register<IUsuarioService, UsuarioService>();
+            containerRegistry.Register<ILoginService, LoginService>();
+            containerRegistry.Register<ITokenService, TokenService>();
+            containerRegistry.Register<IDocumentosService, DocumentosService>();
+            containerRegistry.RegisterSingleton<IMessagesService, MessagesService>();
         }
 
         void InicializaDadosBasicos() {

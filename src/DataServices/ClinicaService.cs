@@ -16,7 +16,7 @@ namespace Dortanex.DataServices
         {
             // A new Refit client is built on each call; the base address comes from EndPoints at
             // call time.
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 return await api.ObterClinicas();
@@ -29,7 +29,7 @@ namespace Dortanex.DataServices
 
         public static async Task<List<Usuario>> ObterRadiologistas()
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 // Inside the try, so a null Singletons.Clinica yields an empty list instead of an

@@ -16,7 +16,7 @@ namespace Dortanex.DataServices
     {
         public async Task<string> EnviarDocumento(Dictionary<string, object> data)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 await api.EnviarDocumento(data);

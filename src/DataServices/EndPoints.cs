@@ -1,3 +1,5 @@
+using Refit;
+
 namespace Dortanex.DataServices
 {
     public static class EndPoints
@@ -7,5 +9,11 @@ namespace Dortanex.DataServices
         /// later calls.
         /// </summary>
         public static string RestApiDortanex = "https://dortanex.example/api";
+
+        /// <summary>
+        /// Passed with every client: the models name their JSON fields with Newtonsoft's
+        /// JsonProperty, so the bodies go through Newtonsoft.Json.
+        /// </summary>
+        public static readonly RefitSettings RefitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer());
     }
 }

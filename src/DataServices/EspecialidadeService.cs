@@ -14,7 +14,7 @@ namespace Dortanex.DataServices
     {
         public static async Task<List<Especialidade>> ObterEspecialidades()
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 return await api.ObterEspecialidades();
@@ -27,7 +27,7 @@ namespace Dortanex.DataServices
 
         public static async Task<List<Especialidade>> ObterEspecialidadesPorClinica()
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 // A null Singletons.Clinica throws here and is swallowed into an empty list.

@@ -35,6 +35,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The ObterEspecialidadeDaRede.
+        /// redeUID is put into the URL path, so it must not be null or empty.
         /// </summary>
         /// <param name="redeUID">The redeUID.</param>
         [Get("/Especialidade/Rede/{redeUID}")]
@@ -42,6 +43,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The ObterEspecialidadesPorClinica.
+        /// Busca Especialidade pelo UID da clinica.
         /// </summary>
         /// <param name="data">The data.</param>
         [Post("/Especialidade/Clinica")]
@@ -62,6 +64,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The ConfirmaToken.
+        /// Returns true or false only, with no reason for a rejected token.
         /// </summary>
         /// <param name="data">The data.</param>
         [Post("/Usuario/ConfirmaToken")]
@@ -83,6 +86,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The AtualizaTokenFirebase.
+        /// Sends the push notification token to the server.
         /// </summary>
         /// <param name="data">The data.</param>
         [Post("/Usuario/AtualizaTokenFirebase")]
@@ -97,6 +101,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The UsuarioDetalhes.
+        /// uid is a path segment and must not be null or empty.
         /// </summary>
         /// <param name="uid">The uid.</param>
         [Get("/Usuario/UsuarioUID/{uid}")]
@@ -132,6 +137,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The Radiologistas.
+        /// Returns Usuario, while the other user calls return UsuarioDTO.
         /// </summary>
         /// <param name="data">The data.</param>
         [Post("/Modalidade/Referral")]
@@ -153,6 +159,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The AdicionarQualificacao.
+        /// Returns the stored record, which the client needs if it later updates or removes it.
         /// </summary>
         /// <param name="data">The data.</param>
         [Post("/Medico/NovaQualificacao")]
@@ -188,6 +195,7 @@ namespace Dortanex.DataServices
         
         /// <summary>
         /// The EnviarMensagem.
+        /// The reply is a free-form key-value map rather than a typed model.
         /// </summary>
         /// <param name="data">The data.</param>
         [Post("/Chat/Mensagem")]

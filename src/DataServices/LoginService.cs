@@ -24,7 +24,7 @@ namespace Dortanex.DataServices
 
 		public async Task<string> Login(string celular)
 		{
-			var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+			var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
 			// Sign-in is by mobile number only; Senha is always sent empty, with the token
 			// confirmed later.
 			var dto = new Dictionary<string, string> {

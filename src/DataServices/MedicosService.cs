@@ -17,7 +17,7 @@ namespace Dortanex.DataServices
     {
         public static async Task<string> AtualizarDados(Dictionary<string, string> data)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 // The server answers with a boolean; false is a handled refusal, not an exception.
@@ -47,7 +47,7 @@ namespace Dortanex.DataServices
 
         public static async Task<List<QualificacaoAcademica>> ObterQualificacoes()
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             // Built outside the try, so a null Singletons.Usuario or Medico throws to the caller
             // instead of yielding an empty list.
             var dto = new Dictionary<string, string> {
@@ -66,7 +66,7 @@ namespace Dortanex.DataServices
 
         public static async Task<QualificacaoAcademica> AdicionarQualificacao(Dictionary<string, string> data)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 // Null on any failure, so callers must check before using the result; the server's
@@ -86,7 +86,7 @@ namespace Dortanex.DataServices
 
         public static async Task<string> AtualizarQualificacao(Dictionary<string, string> data)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 // False from the server maps to a fixed retry message rather than a server reason.
@@ -116,7 +116,7 @@ namespace Dortanex.DataServices
 
         public static async Task<string> RemoverQualificacao(string uid)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 // Only the UID is sent; no ownership check is made in the app.

@@ -17,7 +17,7 @@ namespace Dortanex.DataServices
         /// </summary>
         public static async Task<List<Mensagem>> ObterMensagens(Canal _canal, DateTimeOffset horario)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             // Round-trip "O" format keeps the offset and full precision, e.g.
             // 2020-01-02T03:04:05.0000000-03:00.
             var data = new Dictionary<string, object>
@@ -42,7 +42,7 @@ namespace Dortanex.DataServices
 
         public static async Task<Result> EnviarMensagem(Dictionary<string, string> data)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             
             try
             {

@@ -17,7 +17,7 @@ namespace Dortanex.DataServices
     {
         public async Task<string> ConfirmaToken(string usuarioUID, string token)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             // Both values are sent as given; empty or null values are left for the server to
             // reject.
             var dto = new Dictionary<string, string>
@@ -59,7 +59,7 @@ namespace Dortanex.DataServices
         /// </summary>
         public async Task<string> ReenviarTokenPorSMS(string usuarioUID)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             var dto = new Dictionary<string, string>
             {
                 { "UsuarioUID", usuarioUID }
@@ -94,7 +94,7 @@ namespace Dortanex.DataServices
         /// </summary>
         public async Task<string> ReenviarTokenPorEmail(string usuarioUID)
         {
-            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             var dto = new Dictionary<string, string>
             {
                 { "UsuarioUID", usuarioUID }

@@ -24,7 +24,7 @@ namespace Dortanex.DataServices
         /// </summary>
         public async Task<string> Cadastro(Dictionary<string, string> data)
         {
-            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 var usuarioDTO = await restApi.Cadastro(data);
@@ -64,7 +64,7 @@ namespace Dortanex.DataServices
             {
                 return null;
             }
-            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 var result = await restApi.UsuarioDetalhes(usuarioUID);
@@ -96,7 +96,7 @@ namespace Dortanex.DataServices
             var data = new Dictionary<string, string> {
                 { "Busca", dadosPesquisa }
             };
-            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 var usuariosDTO = await restApi.PesquisarMedicos(data);
@@ -143,7 +143,7 @@ namespace Dortanex.DataServices
                 return null;
             }
 
-            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 var data = new Dictionary<string, string>
@@ -167,7 +167,7 @@ namespace Dortanex.DataServices
         /// </summary>
         public async Task<Canal> AbrirNovoCanal(string destinoUID, string tipoCanal)
         {
-            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
                 var data = new Dictionary<string, string>
@@ -198,7 +198,7 @@ namespace Dortanex.DataServices
             }
             try
             {
-                var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+                var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
 
                 var data = new Dictionary<string, string>
                 {
@@ -231,7 +231,7 @@ namespace Dortanex.DataServices
         /// </summary>
         public async Task<string> AtualizarFotoPerfil(Dictionary<string, string> data)
         {
-            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex);
+            var restApi = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
 
             try
             {

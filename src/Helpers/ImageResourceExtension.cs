@@ -17,7 +17,7 @@ namespace Dortanex.Helpers
                 return null;
             }
 
-            return ImageSource.FromResource (Source, null);
+            return ImageSource.FromResource (Source, typeof(ImageResourceExtension).Assembly);
         }
 
     }

@@ -32,5 +32,15 @@ namespace Dortanex.Models
         [JsonProperty("Medico")]
         public Medico Medico { get; set; }
 
+        /// <summary>
+        /// The states of Status that the confirmation routes by, numbered as CadastroStatus.
+        /// </summary>
+        public enum StatusUsuario
+        {
+            Confirmado = 2,
+            DocumentosEnviados = 3,
+            Ativo = 4
+        }
+
     }
 }

@@ -9,6 +9,7 @@ using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
+using Realms;
 using Xamarin.Forms;
 
 namespace Dortanex.ViewModels
@@ -89,12 +90,15 @@ namespace Dortanex.ViewModels
                 }
 
                 // Channels are matched by CanalUID so reopening an existing conversation adds no
-                // duplicate. A new one goes to the top of the shared list.
+                // duplicate. A new one goes to the top of the shared list and into Realm, where the
+                // conversations and messages screens look it up.
                 var existe = Singletons.Canais.FirstOrDefault(c => c.CanalUID == canal.CanalUID);
 
                 if (existe == null)
                 {
                     Singletons.Canais.Insert(0, canal);
+                    var realm = Realm.GetInstance(new RealmConfiguration() { ShouldDeleteIfMigrationNeeded = true });
+                    realm.Write(() => realm.Add(canal, false));
                 }
 
                 var parameters = new NavigationParameters();
