@@ -83,10 +83,12 @@ namespace Dortanex.Phone
     class Plataforma : IPlatformServices, ISystemResourcesProvider
     {
         readonly LacoPrincipal laco;
+        readonly string pasta;
 
-        public Plataforma(LacoPrincipal laco)
+        public Plataforma(LacoPrincipal laco, string pasta)
         {
             this.laco = laco;
+            this.pasta = pasta;
         }
 
         public bool IsInvokeRequired => !laco.NaThreadPrincipal;
@@ -115,12 +117,32 @@ namespace Dortanex.Phone
 
         public Color GetNamedColor(string name) => Color.Default;
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Armazenamento(Path.Combine(pasta, "cache"));
         public void OpenUriAction(Uri uri) { }
         public void QuitApplication() => Environment.Exit(0);
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 20));
 
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+
+        /// <summary>The app's private storage, a folder in the phone's storage folder.</summary>
+        class Armazenamento : IIsolatedStorageFile
+        {
+            readonly string pasta;
+
+            public Armazenamento(string pasta)
+            {
+                this.pasta = pasta;
+            }
+
+            string Caminho(string path) => Path.Combine(pasta, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Caminho(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Caminho(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Caminho(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTime(Caminho(path)));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult((Stream)new FileStream(Caminho(path), mode, access, share));
+        }
 
         class Relogio : Ticker
         {

@@ -1,7 +1,7 @@
 // Stand-in for the phone that runs the app: its platform project's head, which creates App with the
 // platform's services, and a person's use of it as commands on standard input (see README).
-// Settings: DORTANEX_API (the REST API, default http://127.0.0.1:5080/api) and DORTANEX_HOME (the
-// phone's storage folder, default ~/.dortanex).
+// Settings: DORTANEX_API (the REST API, default http://127.0.0.1:5080/api), DORTANEX_HOME (the
+// phone's storage folder, default ~/.dortanex) and DORTANEX_NETWORK ("off" starts it offline).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -38,9 +38,10 @@ namespace Dortanex.Phone
             Directory.CreateDirectory(home);
             EndPoints.RestApiDortanex = Environment.GetEnvironmentVariable("DORTANEX_API") is { Length: > 0 } api ? api : "http://127.0.0.1:5080/api";
             CrossSettings.FilePath = Path.Combine(home, "settings.json");
+            Rede(Environment.GetEnvironmentVariable("DORTANEX_NETWORK") != "off");
 
             laco = new LacoPrincipal();
-            Device.PlatformServices = new Plataforma(laco);
+            Device.PlatformServices = new Plataforma(laco, home);
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.RegisterSingleton<ISystemResourcesProvider>((Plataforma)Device.PlatformServices);
 
@@ -95,10 +96,7 @@ namespace Dortanex.Phone
                     CrossMedia.Current.NextPhoto = Path.GetFullPath(comando.Substring(6).Trim());
                     return null;
                 case "network":
-                    var ligada = partes[1] == "on";
-                    CrossConnectivity.Current.IsConnected = ligada;
-                    // Without a network no request leaves the phone.
-                    HttpClient.DefaultProxy = ligada ? new WebProxy() : new WebProxy("http://127.0.0.1:9") { BypassProxyOnLocal = false };
+                    Rede(partes[1] == "on");
                     return null;
                 case "push":
                     var push = CrossFirebasePushNotification.Current;
@@ -118,6 +116,13 @@ namespace Dortanex.Phone
                 default:
                     return laco.Executar(() => tela.Executar(comando)).Result;
             }
+        }
+
+        static void Rede(bool ligada)
+        {
+            CrossConnectivity.Current.IsConnected = ligada;
+            // Without a network no request leaves the phone.
+            HttpClient.DefaultProxy = ligada ? new WebProxy() : new WebProxy("http://127.0.0.1:9") { BypassProxyOnLocal = false };
         }
 
         static IDictionary<string, object> Dados(string texto) =>

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -68,7 +67,7 @@ namespace Dortanex.Phone
                     linhas.Add($"sheet {s.Title}: {string.Join(" | ", s.Buttons.Append(s.Destruction).Append(s.Cancel).Where(b => b != null))}");
                     break;
             }
-            return string.Join(Environment.NewLine, linhas);
+            return string.Join(Environment.NewLine, linhas.Select(l => l.Replace("\r", "").Replace('\n', ' ')));
         }
 
         void Descrever(Element elemento, List<string> linhas, ref int imagens)
@@ -149,84 +148,91 @@ namespace Dortanex.Phone
 
         IEnumerable<Element> Elementos => Topo(MainPage) is Page p ? Todos(p) : new Element[0];
 
+        /// <summary>Does what the command says on the screen; a command that finds nothing to act on says so.</summary>
         public string Executar(string comando)
         {
             var (verbo, resto) = Dividir(comando, " ");
+            if (dialogos.Count > 0 && verbo != "answer")
+                return "a dialog is open: answer it first";
+
             switch (verbo)
             {
                 case "type":
                     {
                         var (campo, texto) = Dividir(resto, "=");
-                        Campo(campo).Text = texto;
-                        return null;
+                        return Agir(Campo(campo), entry => entry.Text = texto, "no field " + campo);
                     }
                 case "enter":
-                    Campo(resto).SendCompleted();
-                    return null;
+                    return Agir(Campo(resto), entry => entry.SendCompleted(), "no field " + resto);
                 case "pick":
                     {
                         var (titulo, item) = Dividir(resto, "=");
-                        var picker = Elementos.OfType<Picker>().First(p => p.Title == titulo);
-                        picker.SelectedIndex = picker.Items.IndexOf(item);
-                        return null;
+                        var picker = Elementos.OfType<Picker>().FirstOrDefault(p => p.Title == titulo && p.Items.Contains(item));
+                        return Agir(picker, p => p.SelectedIndex = p.Items.IndexOf(item), $"no picker {titulo} with {item}");
                     }
                 case "tap" when resto.StartsWith("image "):
                     {
-                        var imagem = Elementos.OfType<Image>().Where(i => i.GestureRecognizers.OfType<TapGestureRecognizer>().Any()).ElementAt(int.Parse(resto.Substring(6)) - 1);
-                        imagem.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(imagem);
-                        return null;
+                        var imagem = Elementos.OfType<Image>().Where(i => i.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                            .ElementAtOrDefault(int.TryParse(resto.Substring(6), out var n) ? n - 1 : -1);
+                        return Agir(imagem, i => i.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(i), "no " + resto);
                     }
                 case "tap":
                     {
                         var botao = Elementos.OfType<Button>().FirstOrDefault(b => b.Text == resto);
                         if (botao != null)
-                        {
-                            if (botao.IsEnabled)
-                                botao.SendClicked();
-                            return null;
-                        }
-                        var item = Topo(MainPage).ToolbarItems.First(t => t.Text == resto || Fonte(t.IconImageSource) == resto);
-                        ((IMenuItemController)item).Activate();
-                        return null;
+                            return Agir(botao, b => { if (b.IsEnabled) b.SendClicked(); }, null);
+                        var item = Topo(MainPage)?.ToolbarItems.FirstOrDefault(t => t.Text == resto || Fonte(t.IconImageSource) == resto);
+                        return Agir(item, t => ((IMenuItemController)t).Activate(), "no button " + resto);
                     }
                 case "row":
-                    Elementos.OfType<ListView>().First().NotifyRowTapped(int.Parse(resto) - 1, null);
-                    return null;
+                    {
+                        var lista = Elementos.OfType<ListView>().FirstOrDefault();
+                        var n = int.TryParse(resto, out var r) ? r - 1 : -1;
+                        return Agir(lista != null && n >= 0 && n < Itens(lista).Count ? lista : null, l => l.NotifyRowTapped(n, null), "no row " + resto);
+                    }
                 case "menu":
                     {
                         var (linha, acao) = Dividir(resto, " ");
-                        var lista = Elementos.OfType<ListView>().First();
-                        var celula = Celula(lista, Itens(lista)[int.Parse(linha) - 1]);
-                        ((IMenuItemController)celula.ContextActions.First(m => m.Text == acao)).Activate();
-                        return null;
+                        var lista = Elementos.OfType<ListView>().FirstOrDefault();
+                        var item = lista == null ? null : Itens(lista).ElementAtOrDefault(int.TryParse(linha, out var r) ? r - 1 : -1);
+                        var menu = item == null ? null : Celula(lista, item).ContextActions.FirstOrDefault(m => m.Text == acao);
+                        return Agir(menu, m => ((IMenuItemController)m).Activate(), "no menu " + resto);
                     }
                 case "answer":
-                    Responder(resto);
-                    return null;
+                    return Responder(resto);
                 case "back":
-                    if (MainPage is NavigationPage navegacao && navegacao.StackDepth > 1)
-                        navegacao.PopAsync();
-                    return null;
+                    return Agir(MainPage is NavigationPage navegacao && navegacao.StackDepth > 1 ? navegacao : null, n => n.PopAsync(), "no page to go back to");
                 default:
                     return "unknown command: " + comando;
             }
         }
 
-        Entry Campo(string nome) =>
-            Elementos.OfType<Entry>().FirstOrDefault(e => (e.Placeholder ?? "") == nome) ?? Topo(MainPage).FindByName<Entry>(nome) ?? throw new ArgumentException("no field " + nome);
-
-        void Responder(string botao)
+        static string Agir<T>(T alvo, Action<T> acao, string senaoHouver) where T : class
         {
-            switch (dialogos.First())
+            if (alvo == null)
+                return senaoHouver;
+            acao(alvo);
+            return null;
+        }
+
+        Entry Campo(string nome) =>
+            Elementos.OfType<Entry>().FirstOrDefault(e => (e.Placeholder ?? "") == nome) ?? Topo(MainPage)?.FindByName<Entry>(nome);
+
+        string Responder(string botao)
+        {
+            switch (dialogos.FirstOrDefault())
             {
-                case AlertArguments a:
+                case AlertArguments a when botao == a.Accept || botao == a.Cancel:
                     a.SetResult(botao == a.Accept);
                     break;
-                case ActionSheetArguments s:
+                case ActionSheetArguments s when s.Buttons.Append(s.Cancel).Append(s.Destruction).Contains(botao):
                     s.SetResult(botao);
                     break;
+                default:
+                    return "no dialog with " + botao;
             }
             dialogos.RemoveAt(0);
+            return null;
         }
 
         static (string, string) Dividir(string texto, string separador)
