@@ -16,7 +16,7 @@ using Xamarin.Forms.Internals;
 
 namespace Dortanex.Phone
 {
-    class LacoPrincipal : SynchronizationContext
+    public class LacoPrincipal : SynchronizationContext
     {
         readonly BlockingCollection<Action> fila = new BlockingCollection<Action>();
         Thread thread;
@@ -80,7 +80,7 @@ namespace Dortanex.Phone
         }
     }
 
-    class Plataforma : IPlatformServices, ISystemResourcesProvider
+    public class Plataforma : IPlatformServices, ISystemResourcesProvider
     {
         readonly LacoPrincipal laco;
         readonly string pasta;

@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Dortanex.Tests
+{
+    /// <summary>The server stand-in on a free loopback port, shared by the tests; its console is kept.</summary>
+    public sealed class Servidor : IDisposable
+    {
+        static int celulares;
+        readonly Process processo;
+        readonly List<string> console = new List<string>();
+        readonly HttpClient http = new HttpClient();
+
+        public Servidor()
+        {
+            processo = Iniciar("stubs/Server", "Dortanex.Server.dll", new Dictionary<string, string> { ["DORTANEX_SERVER"] = "http://127.0.0.1:0" });
+            processo.OutputDataReceived += (_, e) => { lock (console) console.Add(e.Data); };
+            processo.BeginOutputReadLine();
+            Url = Esperar(linha => linha.Contains("Now listening on: ") ? linha.Substring(linha.IndexOf("http")).Trim() : null);
+        }
+
+        public string Url { get; }
+        public string Api => Url + "/api";
+
+        public static Process Iniciar(string projeto, string dll, Dictionary<string, string> ambiente)
+        {
+            var saida = new DirectoryInfo(AppContext.BaseDirectory);
+            var raiz = saida;
+            while (!File.Exists(Path.Combine(raiz.FullName, "Dortanex.sln")))
+                raiz = raiz.Parent;
+            var inicio = new ProcessStartInfo("dotnet", Path.Combine(raiz.FullName, projeto, "bin", saida.Parent.Name, saida.Name, dll))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                StandardOutputEncoding = Encoding.UTF8,
+                UseShellExecute = false
+            };
+            foreach (var (chave, valor) in ambiente)
+                inicio.Environment[chave] = valor;
+            return Process.Start(inicio);
+        }
+
+        /// <summary>The first console line that answers, waiting a little for it.</summary>
+        public string Esperar(Func<string, string> resposta)
+        {
+            for (var i = 0; i < 100; i++)
+            {
+                lock (console)
+                {
+                    var achada = console.Where(l => l != null).Select(resposta).LastOrDefault(r => r != null);
+                    if (achada != null)
+                        return achada;
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("server console: " + string.Join("\n", console));
+        }
+
+        /// <summary>The last code the server sent to this number ("SMS CELULAR: CODE").</summary>
+        public string Codigo(string celular, string canal = "SMS") =>
+            Esperar(l => l.StartsWith($"{canal} {celular}: ") ? l.Substring(l.LastIndexOf(' ') + 1) : null);
+
+        public int Linhas(string inicio)
+        {
+            lock (console)
+                return console.Count(l => l != null && l.StartsWith(inicio));
+        }
+
+        public JsonElement Post(string rota, object corpo)
+        {
+            var resposta = http.PostAsync(Api + "/" + rota, new StringContent(JsonSerializer.Serialize(corpo), Encoding.UTF8, "application/json")).Result;
+            return JsonDocument.Parse(resposta.Content.ReadAsStringAsync().Result).RootElement;
+        }
+
+        /// <summary>
+        /// A doctor made through the API, to start a job from: registered (status 1), confirmed
+        /// (2) or with documents sent (3).
+        /// </summary>
+        public Medico NovoMedico(string nome, int status = 3)
+        {
+            var celular = $"1198{Interlocked.Increment(ref celulares):D6}{Environment.ProcessId % 100:D2}";
+            var usuario = Post("Usuario/Cadastro2", new { NomeCompleto = nome, Celular = celular, Email = celular + "@example.com", Crm = "1234", Uf = "SP" });
+            var medico = new Medico(usuario.GetProperty("UsuarioUID").GetString(), usuario.GetProperty("Medico").GetProperty("MedicoUID").GetString(), celular, nome);
+            if (status >= 2)
+                Confirmar(medico);
+            if (status >= 3)
+                EnviarDocumentos(medico);
+            return medico;
+        }
+
+        public void Confirmar(Medico medico) => Post("Usuario/ConfirmaToken", new { medico.UsuarioUID, CelularToken = Codigo(medico.Celular) });
+
+        public void EnviarDocumentos(Medico medico) =>
+            Post("Doc", new { medico.MedicoUID, ListaDocumentosAnexo = new[] { new { DocumentoNome = "rg.png", DocumentoBase64 = "AA==" } } });
+
+        public void Dispose()
+        {
+            processo.Kill();
+            processo.WaitForExit();
+        }
+    }
+
+    public record Medico(string UsuarioUID, string MedicoUID, string Celular, string Nome);
+
+    /// <summary>The radiologists of the server's starting data.</summary>
+    public static class Radiologistas
+    {
+        public const string Helena = "54381ec1-9e6a-43bf-b378-a7006309440f";
+        public const string CelularExpirado = "31990010009";
+    }
+
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<Servidor>
+    {
+    }
+
+    /// <summary>
+    /// The app started on the phone stand-in against the server: each command as a person gives
+    /// it, each answer the screen the phone then shows.
+    /// </summary>
+    public sealed class Telefone : IDisposable
+    {
+        readonly Servidor servidor;
+        readonly Dictionary<string, string> ambiente;
+        Process processo;
+
+        public Telefone(Servidor servidor, string api = null, bool offline = false)
+        {
+            this.servidor = servidor;
+            Home = Path.Combine(Path.GetTempPath(), "dortanex-teste-" + Guid.NewGuid().ToString("N"));
+            ambiente = new Dictionary<string, string>
+            {
+                ["DORTANEX_API"] = api ?? servidor.Api,
+                ["DORTANEX_HOME"] = Home,
+                ["DORTANEX_NETWORK"] = offline ? "off" : "on"
+            };
+            Tela = Ligar();
+        }
+
+        public string Home { get; }
+        public string Tela { get; private set; }
+
+        string Ligar()
+        {
+            processo = Servidor.Iniciar("stubs/Phone", "Phone.dll", ambiente);
+            return Ler();
+        }
+
+        /// <summary>Closes the app and starts it again on the same phone.</summary>
+        public string Reiniciar(bool offline = false, string api = null)
+        {
+            Fechar();
+            ambiente["DORTANEX_NETWORK"] = offline ? "off" : "on";
+            ambiente["DORTANEX_API"] = api ?? servidor.Api;
+            return Tela = Ligar();
+        }
+
+        public string Fazer(params string[] comandos)
+        {
+            foreach (var comando in comandos)
+            {
+                processo.StandardInput.WriteLine(comando);
+                Tela = Ler();
+            }
+            return Tela;
+        }
+
+        /// <summary>Signs in an existing doctor from the start screen.</summary>
+        public string Entrar(Medico medico) =>
+            Fazer("tap JÁ SOU CADASTRADO | ENTRAR", "type DDD + Número = " + medico.Celular, "tap ENTRAR");
+
+        string Ler()
+        {
+            var linhas = new List<string>();
+            var leitura = Task.Run(() =>
+            {
+                string linha;
+                while ((linha = processo.StandardOutput.ReadLine()) != null && linha != "")
+                    linhas.Add(linha);
+                return linha;
+            });
+            if (!leitura.Wait(TimeSpan.FromSeconds(60)) || leitura.Result == null)
+                throw new InvalidOperationException("the phone stopped: " + string.Join("\n", linhas));
+            return string.Join("\n", linhas);
+        }
+
+        void Fechar()
+        {
+            processo.StandardInput.WriteLine("quit");
+            if (!processo.WaitForExit(10000))
+                processo.Kill();
+        }
+
+        public void Dispose()
+        {
+            Fechar();
+            Directory.Delete(Home, true);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using Xunit;
+
+namespace Dortanex.Tests
+{
+    [Collection("App")]
+    public class ConfirmacaoTests
+    {
+        readonly Servidor servidor;
+
+        public ConfirmacaoTests(Servidor servidor)
+        {
+            this.servidor = servidor;
+        }
+
+        [Fact]
+        public void OCodigoConfirmaOCadastroEPodeSerReenviado()
+        {
+            var medico = servidor.NovoMedico("Tom Jobim", status: 1);
+            using var telefone = new Telefone(servidor);
+            telefone.Entrar(medico);
+
+            Assert.EndsWith("alert Validação: Favor informar o Código de Validação [Ok]", telefone.Fazer("tap VALIDAR"));
+            telefone.Fazer("answer Ok", "type Código de validação = 0");
+            Assert.EndsWith("alert Validação: Código de validação incorreto. Confira o código recebido e tente novamente. [Ok]", telefone.Fazer("tap VALIDAR"));
+            Assert.EndsWith("alert Validação: Pedido para reenvio por email efetuado. [Ok]", telefone.Fazer("answer Ok", "tap REENVIAR CÓDIGO POR EMAIL"));
+            Assert.Matches(@"^\d+$", servidor.Codigo(medico.Celular + "@example.com", "EMAIL"));
+            Assert.EndsWith("alert Validação: Pedido para reenvio de SMS efetuado. [Ok]", telefone.Fazer("answer Ok", "tap REENVIAR CÓDIGO POR SMS"));
+
+            telefone.Fazer("answer Ok", "type Código de validação = " + servidor.Codigo(medico.Celular));
+            Assert.StartsWith("== VALIDAÇÃO DA CONTA", telefone.Fazer("enter Código de validação"));
+        }
+
+        [Fact]
+        public void QuemJaEnviouDocumentosVaiParaAsConversas()
+        {
+            var medico = servidor.NovoMedico("Vinicius de Moraes", status: 1);
+            using var telefone = new Telefone(servidor);
+            telefone.Entrar(medico);
+            servidor.EnviarDocumentos(medico);
+
+            telefone.Fazer("type Código de validação = " + servidor.Codigo(medico.Celular));
+            Assert.StartsWith("== CONVERSAS", telefone.Fazer("tap VALIDAR"));
+        }
+    }
+}
