@@ -71,10 +71,17 @@ namespace Dortanex.Tests
         public string Codigo(string celular, string canal = "SMS") =>
             Esperar(l => l.StartsWith($"{canal} {celular}: ") ? l.Substring(l.LastIndexOf(' ') + 1) : null);
 
-        public int Linhas(string inicio)
+        /// <summary>How many console lines start so, waiting a little until there are at least minimo.</summary>
+        public int Linhas(string inicio, int minimo = 0)
         {
-            lock (console)
-                return console.Count(l => l != null && l.StartsWith(inicio));
+            int Contar()
+            {
+                lock (console)
+                    return console.Count(l => l != null && l.StartsWith(inicio));
+            }
+            for (var i = 0; i < 50 && Contar() < minimo; i++)
+                Thread.Sleep(100);
+            return Contar();
         }
 
         public JsonElement Post(string rota, object corpo)
@@ -103,6 +110,18 @@ namespace Dortanex.Tests
 
         public void EnviarDocumentos(Medico medico) =>
             Post("Doc", new { medico.MedicoUID, ListaDocumentosAnexo = new[] { new { DocumentoNome = "rg.png", DocumentoBase64 = "AA==" } } });
+
+        /// <summary>The conversation of the two, opened on the server; answers its CanalUID.</summary>
+        public string Conversa(Medico medico, string destinoUID) =>
+            Post("Chat/Canal/Novo", new { medico.UsuarioUID, ClinicaUID = "29fd4193-beea-4c0d-892e-934376ef20ca", DestinoUID = destinoUID, TipoCanal = "1" }).GetProperty("CanalUID").GetString();
+
+        /// <summary>A message that someone else sends, as their own phone would; answers its time.</summary>
+        public DateTimeOffset Mensagem(string usuarioUID, string canalUID, string texto) =>
+            Post("Chat/Mensagem", new { UsuarioUID = usuarioUID, CanalUID = canalUID, TipoMensagemID = "1", Mensagem = texto, AnexoNome = "", AnexoBase64 = "" })
+                .GetProperty("DataCadastro").GetDateTimeOffset();
+
+        public JsonElement Mensagens(string canalUID) =>
+            Post("Chat/Mensagem/-1", new { CanalUID = canalUID, DataMensagem = DateTimeOffset.MinValue.ToString("O") });
 
         public void Dispose()
         {

@@ -30,7 +30,7 @@ namespace Dortanex.Tests
             telefone.Fazer("push token tok-inicio");
             var enviados = servidor.Linhas($"TOKEN {medico.UsuarioUID}: tok-inicio");
             Assert.StartsWith("== CONVERSAS", telefone.Reiniciar());
-            Assert.Equal(enviados + 1, servidor.Linhas($"TOKEN {medico.UsuarioUID}: tok-inicio"));
+            Assert.Equal(enviados + 1, servidor.Linhas($"TOKEN {medico.UsuarioUID}: tok-inicio", enviados + 1));
         }
 
         [Fact]

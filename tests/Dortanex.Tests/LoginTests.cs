@@ -22,7 +22,7 @@ namespace Dortanex.Tests
             var codigos = servidor.Linhas($"SMS {pendente.Celular}: ");
             telefone.Fazer("type DDD + Número = " + pendente.Celular);
             Assert.StartsWith("== CONFIRMAÇÃO", telefone.Fazer("enter DDD + Número"));
-            Assert.Equal(codigos + 1, servidor.Linhas($"SMS {pendente.Celular}: "));
+            Assert.Equal(codigos + 1, servidor.Linhas($"SMS {pendente.Celular}: ", codigos + 1));
 
             using var outro = new Telefone(servidor);
             Assert.StartsWith("== CONVERSAS", outro.Entrar(servidor.NovoMedico("Maria Bethânia")));
