@@ -67,9 +67,15 @@ namespace Dortanex.Tests
             throw new TimeoutException("server console: " + string.Join("\n", console));
         }
 
-        /// <summary>The last code the server sent to this number ("SMS CELULAR: CODE").</summary>
-        public string Codigo(string celular, string canal = "SMS") =>
-            Esperar(l => l.StartsWith($"{canal} {celular}: ") ? l.Substring(l.LastIndexOf(' ') + 1) : null);
+        /// <summary>
+        /// The last code the server sent to this number ("SMS CELULAR: CODE"), once the console
+        /// holds at least the enviados codes that the step knows were sent.
+        /// </summary>
+        public string Codigo(string celular, string canal = "SMS", int enviados = 1)
+        {
+            Linhas($"{canal} {celular}: ", enviados);
+            return Esperar(l => l.StartsWith($"{canal} {celular}: ") ? l.Substring(l.LastIndexOf(' ') + 1) : null);
+        }
 
         /// <summary>How many console lines start so, waiting a little until there are at least minimo.</summary>
         public int Linhas(string inicio, int minimo = 0)
@@ -106,7 +112,8 @@ namespace Dortanex.Tests
             return medico;
         }
 
-        public void Confirmar(Medico medico) => Post("Usuario/ConfirmaToken", new { medico.UsuarioUID, CelularToken = Codigo(medico.Celular) });
+        public void Confirmar(Medico medico, int enviados = 1) =>
+            Post("Usuario/ConfirmaToken", new { medico.UsuarioUID, CelularToken = Codigo(medico.Celular, enviados: enviados) });
 
         public void EnviarDocumentos(Medico medico) =>
             Post("Doc", new { medico.MedicoUID, ListaDocumentosAnexo = new[] { new { DocumentoNome = "rg.png", DocumentoBase64 = "AA==" } } });

@@ -26,7 +26,8 @@ namespace Dortanex.Tests
             Assert.Matches(@"^\d+$", servidor.Codigo(medico.Celular + "@example.com", "EMAIL"));
             Assert.EndsWith("alert Validação: Pedido para reenvio de SMS efetuado. [Ok]", telefone.Fazer("answer Ok", "tap REENVIAR CÓDIGO POR SMS"));
 
-            telefone.Fazer("answer Ok", "type Código de validação = " + servidor.Codigo(medico.Celular));
+            // The registration's code, the login's resend and this one.
+            telefone.Fazer("answer Ok", "type Código de validação = " + servidor.Codigo(medico.Celular, enviados: 3));
             Assert.StartsWith("== VALIDAÇÃO DA CONTA", telefone.Fazer("enter Código de validação"));
         }
 
@@ -38,7 +39,7 @@ namespace Dortanex.Tests
             telefone.Entrar(medico);
             servidor.EnviarDocumentos(medico);
 
-            telefone.Fazer("type Código de validação = " + servidor.Codigo(medico.Celular));
+            telefone.Fazer("type Código de validação = " + servidor.Codigo(medico.Celular, enviados: 2));
             Assert.StartsWith("== CONVERSAS", telefone.Fazer("tap VALIDAR"));
         }
     }

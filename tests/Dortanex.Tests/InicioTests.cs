@@ -23,12 +23,13 @@ namespace Dortanex.Tests
             telefone.Entrar(medico);
             Assert.StartsWith("== CONFIRMAÇÃO", telefone.Reiniciar());
 
-            servidor.Confirmar(medico);
+            // The registration's code and the login's resend.
+            servidor.Confirmar(medico, enviados: 2);
             Assert.StartsWith("== VALIDAÇÃO DA CONTA", telefone.Reiniciar());
 
             servidor.EnviarDocumentos(medico);
             telefone.Fazer("push token tok-inicio");
-            var enviados = servidor.Linhas($"TOKEN {medico.UsuarioUID}: tok-inicio");
+            var enviados = servidor.Linhas($"TOKEN {medico.UsuarioUID}: tok-inicio", 1);
             Assert.StartsWith("== CONVERSAS", telefone.Reiniciar());
             Assert.Equal(enviados + 1, servidor.Linhas($"TOKEN {medico.UsuarioUID}: tok-inicio", enviados + 1));
         }

@@ -19,7 +19,7 @@ namespace Dortanex.Tests
             using var telefone = new Telefone(servidor);
 
             Assert.StartsWith("== DORTANEX\nlabel Celular", telefone.Fazer("tap JÁ SOU CADASTRADO | ENTRAR"));
-            var codigos = servidor.Linhas($"SMS {pendente.Celular}: ");
+            var codigos = servidor.Linhas($"SMS {pendente.Celular}: ", 1);
             telefone.Fazer("type DDD + Número = " + pendente.Celular);
             Assert.StartsWith("== CONFIRMAÇÃO", telefone.Fazer("enter DDD + Número"));
             Assert.Equal(codigos + 1, servidor.Linhas($"SMS {pendente.Celular}: ", codigos + 1));
