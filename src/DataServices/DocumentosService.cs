@@ -19,8 +19,12 @@ namespace Dortanex.DataServices
             var api = RestService.For<IRestApiDortanex>(EndPoints.RestApiDortanex, EndPoints.RefitSettings);
             try
             {
-                await api.EnviarDocumento(data);
-                return string.Empty;
+                // The server answers with a boolean; false means the documents were not accepted.
+                var enviou = await api.EnviarDocumento(data);
+                if (enviou)
+                    return string.Empty;
+                else
+                    return "Não foi possível enviar o documento. Tente novamente.";
             }
             catch (ApiException ex)
             {
@@ -32,10 +36,9 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    // Expects a JSON body with ExceptionMessage; if the field is missing the
-                    // result is null, not empty.
-                    var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return response.ExceptionMessage;
+                    // Expects a JSON body with ExceptionMessage; without it the HTTP reason phrase
+                    // is the message.
+                    return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
                 }
             }
             catch (Exception ex)

@@ -56,10 +56,9 @@ namespace Dortanex.DataServices
 				}
 				else
 				{
-					// A body without ExceptionMessage yields null, which a caller checking for
-					// empty would misread.
-					var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-					return response.ExceptionMessage;
+					// A body without ExceptionMessage, or not JSON, falls back to the reason
+					// phrase, so a caller checking for empty never misreads it.
+					return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
 				}
 			}
             catch (Exception ex)

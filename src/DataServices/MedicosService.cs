@@ -35,8 +35,7 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return response.ExceptionMessage;
+                    return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
                 }
             }
             catch (Exception ex)
@@ -75,7 +74,7 @@ namespace Dortanex.DataServices
             }
             catch (ApiException ex)
             {
-                JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
+                ApiExceptionHelper.Mensagem(ex.Content);
                 return null;
             }
             catch (Exception ex)
@@ -104,8 +103,7 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return response.ExceptionMessage;
+                    return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
                 }
             }
             catch (Exception ex)
@@ -139,8 +137,7 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return response.ExceptionMessage;
+                    return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
                 }
             }
             catch (Exception ex)

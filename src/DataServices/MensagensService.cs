@@ -66,8 +66,7 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    var retorno = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return new Result() { IsOk = false, Message = retorno.ExceptionMessage };
+                    return new Result() { IsOk = false, Message = ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase };
                 }
             }
             catch (Exception ex)

@@ -41,10 +41,9 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    // Falls back to null when the body has no ExceptionMessage, which callers
-                    // checking for an empty string would treat as success.
-                    var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return response.ExceptionMessage;
+                    // Falls back to the reason phrase when the body has no ExceptionMessage or is
+                    // not JSON, so callers never read it as success.
+                    return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
                 }
             }
             catch (Exception ex)
@@ -79,8 +78,7 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return response.ExceptionMessage;
+                    return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
                 }
             }
             catch (Exception ex)
@@ -114,8 +112,7 @@ namespace Dortanex.DataServices
                 }
                 else
                 {
-                    var response = JsonConvert.DeserializeAnonymousType(ex.Content, new { ExceptionMessage = "" });
-                    return response.ExceptionMessage;
+                    return ApiExceptionHelper.Mensagem(ex.Content) ?? ex.ReasonPhrase;
                 }
             }
             catch (Exception ex)

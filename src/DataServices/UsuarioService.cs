@@ -42,9 +42,8 @@ namespace Dortanex.DataServices
                     return exception.ReasonPhrase;
                 }
                 // The server error body is expected to carry an ExceptionMessage field. A body
-                // without it yields an empty string, which callers would read as success.
-                var ex = JsonConvert.DeserializeAnonymousType(exception.Content, new { ExceptionMessage = "" });
-                return ex.ExceptionMessage;
+                // without it, or not JSON, gives the reason phrase instead.
+                return ApiExceptionHelper.Mensagem(exception.Content) ?? exception.ReasonPhrase;
             }
             catch (Exception)
             {
@@ -77,8 +76,7 @@ namespace Dortanex.DataServices
                 {
                     return exception.ReasonPhrase;
                 }
-                var ex = JsonConvert.DeserializeAnonymousType(exception.Content, new { ExceptionMessage = "" });
-                return ex.ExceptionMessage;
+                return ApiExceptionHelper.Mensagem(exception.Content) ?? exception.ReasonPhrase;
             }
             catch (Exception)
             {
@@ -118,7 +116,11 @@ namespace Dortanex.DataServices
                     return usuarios;
                 }
                 // The parsed error is not used; the partial or empty list is returned either way.
-                var ex = JsonConvert.DeserializeAnonymousType(exception.Content, new { ExceptionMessage = "" });
+                var ex = ApiExceptionHelper.Mensagem(exception.Content);
+                return usuarios;
+            }
+            catch (Exception)
+            {
                 return usuarios;
             }
         }
@@ -216,8 +218,7 @@ namespace Dortanex.DataServices
                 {
                     return refitEx.ReasonPhrase;
                 }
-                var ex = JsonConvert.DeserializeAnonymousType(refitEx.Content, new { ExceptionMessage = "" });
-                return ex.ExceptionMessage;
+                return ApiExceptionHelper.Mensagem(refitEx.Content) ?? refitEx.ReasonPhrase;
             }
             catch (Exception)
             {
@@ -249,8 +250,7 @@ namespace Dortanex.DataServices
                 {
                     return refitEx.ReasonPhrase;
                 }
-                var ex = JsonConvert.DeserializeAnonymousType(refitEx.Content, new { ExceptionMessage = "" });
-                return ex.ExceptionMessage;
+                return ApiExceptionHelper.Mensagem(refitEx.Content) ?? refitEx.ReasonPhrase;
             }
             catch (Exception)
             {

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -135,6 +137,67 @@ namespace Dortanex.Tests
             processo.Kill();
             processo.WaitForExit();
         }
+    }
+
+    /// <summary>
+    /// A proxy between the phone and the server: it passes each request on, but answers the one
+    /// route set with Responder itself, as a server in trouble would.
+    /// </summary>
+    public sealed class Desvio : IDisposable
+    {
+        readonly HttpListener ouvinte = new HttpListener();
+        readonly HttpClient http = new HttpClient();
+        readonly Servidor servidor;
+        (string Rota, int Status, string Tipo, string Corpo) resposta;
+
+        public Desvio(Servidor servidor)
+        {
+            this.servidor = servidor;
+            var livre = new TcpListener(IPAddress.Loopback, 0);
+            livre.Start();
+            Api = $"http://127.0.0.1:{((IPEndPoint)livre.LocalEndpoint).Port}/api";
+            livre.Stop();
+            ouvinte.Prefixes.Add(Api + "/");
+            ouvinte.Start();
+            Task.Run(Atender);
+        }
+
+        public const string PaginaDeErro = "<html><body><h1>502 Bad Gateway</h1></body></html>";
+        public const string ErroSemMensagem = "{\"Message\":\"An error has occurred.\"}";
+
+        public string Api { get; }
+
+        /// <summary>From now on the route gets this answer (by default a proxy's error page); a null route passes everything on.</summary>
+        public void Responder(string rota, int status = 502, string corpo = PaginaDeErro, string tipo = "text/html") =>
+            resposta = ("/api/" + rota, status, tipo, corpo);
+
+        async Task Atender()
+        {
+            while (ouvinte.IsListening)
+            {
+                var contexto = await ouvinte.GetContextAsync();
+                var (pedido, saida) = (contexto.Request, contexto.Response);
+                if (pedido.Url.AbsolutePath == resposta.Rota)
+                {
+                    saida.StatusCode = resposta.Status;
+                    saida.ContentType = resposta.Tipo;
+                    await saida.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(resposta.Corpo));
+                }
+                else
+                {
+                    var repasse = new HttpRequestMessage(new HttpMethod(pedido.HttpMethod), servidor.Url + pedido.RawUrl);
+                    if (pedido.HasEntityBody)
+                        repasse.Content = new StreamContent(pedido.InputStream) { Headers = { { "Content-Type", pedido.ContentType } } };
+                    var volta = await http.SendAsync(repasse);
+                    saida.StatusCode = (int)volta.StatusCode;
+                    saida.ContentType = volta.Content.Headers.ContentType?.ToString();
+                    await saida.OutputStream.WriteAsync(await volta.Content.ReadAsByteArrayAsync());
+                }
+                saida.Close();
+            }
+        }
+
+        public void Dispose() => ouvinte.Close();
     }
 
     public record Medico(string UsuarioUID, string MedicoUID, string Celular, string Nome);

@@ -49,12 +49,19 @@ namespace Dortanex.Tests
         public void UmNumeroJaCadastradoMostraAMensagemDoServidor()
         {
             var medico = servidor.NovoMedico("Gal Costa");
-            using var telefone = new Telefone(servidor);
+            using var desvio = new Desvio(servidor);
+            using var telefone = new Telefone(servidor, desvio.Api);
 
             telefone.Fazer("type Nome = Outra Pessoa", "type DDD + Número = " + medico.Celular, "type Email = outra@example.com", "type CRM = 1", "pick Estado = SP", "tap CADASTRAR");
 
             Assert.EndsWith("alert Cadastro: Este número de celular já está cadastrado. Entre pelo login. [Ok]", telefone.Tela);
             Assert.Contains("button CADASTRAR\n", telefone.Fazer("answer Ok"));
+
+            // An error with no ExceptionMessage, or not JSON, is no registration either.
+            desvio.Responder("Usuario/Cadastro2", 500, Desvio.ErroSemMensagem, "application/json");
+            Assert.EndsWith("alert Cadastro: Internal Server Error [Ok]", telefone.Fazer("tap CADASTRAR"));
+            desvio.Responder("Usuario/Cadastro2");
+            Assert.EndsWith("alert Cadastro: Bad Gateway [Ok]", telefone.Fazer("answer Ok", "tap CADASTRAR"));
         }
     }
 }

@@ -16,12 +16,23 @@ namespace Dortanex.Tests
         public void OCodigoConfirmaOCadastroEPodeSerReenviado()
         {
             var medico = servidor.NovoMedico("Tom Jobim", status: 1);
-            using var telefone = new Telefone(servidor);
+            using var desvio = new Desvio(servidor);
+            using var telefone = new Telefone(servidor, desvio.Api);
             telefone.Entrar(medico);
 
             Assert.EndsWith("alert Validação: Favor informar o Código de Validação [Ok]", telefone.Fazer("tap VALIDAR"));
             telefone.Fazer("answer Ok", "type Código de validação = 0");
             Assert.EndsWith("alert Validação: Código de validação incorreto. Confira o código recebido e tente novamente. [Ok]", telefone.Fazer("tap VALIDAR"));
+
+            // An error page that is not JSON shows the HTTP reason, for the check and both resends.
+            desvio.Responder("Usuario/ConfirmaToken");
+            Assert.EndsWith("alert Validação: Bad Gateway [Ok]", telefone.Fazer("answer Ok", "tap VALIDAR"));
+            desvio.Responder("Usuario/ReenviarTokenPorEmail");
+            Assert.EndsWith("alert Validação: Bad Gateway [Ok]", telefone.Fazer("answer Ok", "tap REENVIAR CÓDIGO POR EMAIL"));
+            desvio.Responder("Usuario/ReenviarToken");
+            Assert.EndsWith("alert Validação: Bad Gateway [Ok]", telefone.Fazer("answer Ok", "tap REENVIAR CÓDIGO POR SMS"));
+            desvio.Responder(null);
+
             Assert.EndsWith("alert Validação: Pedido para reenvio por email efetuado. [Ok]", telefone.Fazer("answer Ok", "tap REENVIAR CÓDIGO POR EMAIL"));
             Assert.Matches(@"^\d+$", servidor.Codigo(medico.Celular + "@example.com", "EMAIL"));
             Assert.EndsWith("alert Validação: Pedido para reenvio de SMS efetuado. [Ok]", telefone.Fazer("answer Ok", "tap REENVIAR CÓDIGO POR SMS"));

@@ -55,6 +55,11 @@ namespace Dortanex.Tests
             Assert.DoesNotContain("Djavan Pesquisa", achados.Split('\n').Where(l => l.StartsWith("row")));
             Assert.Contains("row 1 Ricardo Almeida Toledo | Abdome", telefone.Fazer("type CRM, Nome - Especialidade = abdome", "tap Pesquisar"));
             Assert.Contains("row 3 Marina Costa Ferraz", telefone.Fazer("type CRM, Nome - Especialidade = "));
+
+            // Offline the search finds no one, and the screen stays usable.
+            var semRede = telefone.Fazer("network off", "type CRM, Nome - Especialidade = abdome", "tap Pesquisar");
+            Assert.DoesNotContain("\nrow ", semRede);
+            Assert.DoesNotContain("\nbusy", semRede);
         }
     }
 }

@@ -17,7 +17,8 @@ namespace Dortanex.Tests
         public void FrenteEVersoVaoAoServidor()
         {
             var medico = servidor.NovoMedico("Chico Buarque", status: 2);
-            using var telefone = new Telefone(servidor);
+            using var desvio = new Desvio(servidor);
+            using var telefone = new Telefone(servidor, desvio.Api);
             telefone.Entrar(medico);
             var frente = Path.Combine(telefone.Home, "frente.png");
             var verso = Path.Combine(telefone.Home, "verso.png");
@@ -30,7 +31,15 @@ namespace Dortanex.Tests
             Assert.EndsWith("alert Login: Favor informar uma imagem para o verso do documento [Ok]", telefone.Fazer("tap ENVIAR"));
             Assert.Contains("image 2 " + verso, telefone.Fazer("answer Ok", "photo " + verso, "tap image 2", "answer Câmera"));
 
-            Assert.EndsWith("alert Documentação: Documento enviado com sucesso. [Ok]", telefone.Fazer("tap ENVIAR"));
+            // An error page that is not JSON, or an answer of false, is no success.
+            desvio.Responder("Doc");
+            Assert.EndsWith("alert Documentação: Bad Gateway [Ok]", telefone.Fazer("tap ENVIAR"));
+            desvio.Responder("Doc", 200, "false", "application/json");
+            Assert.EndsWith("alert Documentação: Não foi possível enviar o documento. Tente novamente. [Ok]", telefone.Fazer("answer Ok", "tap ENVIAR"));
+            Assert.Equal(2, servidor.Post("Usuario/Login3", new { medico.Celular, Senha = "" }).GetProperty("StatusConta").GetInt32());
+            desvio.Responder(null);
+
+            Assert.EndsWith("alert Documentação: Documento enviado com sucesso. [Ok]", telefone.Fazer("answer Ok", "tap ENVIAR"));
             Assert.StartsWith("== CONVERSAS", telefone.Fazer("answer Ok"));
             Assert.Equal(3, servidor.Post("Usuario/Login3", new { medico.Celular, Senha = "" }).GetProperty("StatusConta").GetInt32());
         }

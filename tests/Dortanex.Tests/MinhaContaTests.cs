@@ -18,14 +18,19 @@ namespace Dortanex.Tests
         public void OsDadosEAFotoDoMedicoSaoSalvosNoServidor()
         {
             var medico = servidor.NovoMedico("Adoniran Barbosa");
-            using var telefone = new Telefone(servidor);
+            using var desvio = new Desvio(servidor);
+            using var telefone = new Telefone(servidor, desvio.Api);
             telefone.Entrar(medico);
             var foto = Path.Combine(telefone.Home, "perfil.png");
             File.WriteAllBytes(foto, new byte[] { 1, 1, 2 });
 
             Assert.Contains("entry Nome: Adoniran Barbosa\n", telefone.Fazer("tap user_perfil"));
             telefone.Fazer("type Título = Dr.", "type Local de Trabalho = Hospital Central", "pick Especialidade = Cardiologia", "photo " + foto, "tap image 1", "answer Câmera");
-            Assert.EndsWith("alert Minha Conta: Dados atualizados com sucesso. [Ok]", telefone.Fazer("tap Salvar"));
+            // An error with no ExceptionMessage is not taken for a save.
+            desvio.Responder("Medico/AtualizarDadosDoMedico", 500, Desvio.ErroSemMensagem, "application/json");
+            Assert.EndsWith("alert Minha Conta: Internal Server Error [Ok]", telefone.Fazer("tap Salvar"));
+            desvio.Responder(null);
+            Assert.EndsWith("alert Minha Conta: Dados atualizados com sucesso. [Ok]", telefone.Fazer("answer Ok", "tap Salvar"));
 
             var usuario = servidor.Post("Usuario/Login3", new { medico.Celular, Senha = "" });
             Assert.Equal("Dr.", usuario.GetProperty("Medico").GetProperty("Titulo").GetString());
@@ -63,11 +68,16 @@ namespace Dortanex.Tests
         public void AsQualificacoesSaoIncluidasAlteradasERemovidas()
         {
             var medico = servidor.NovoMedico("Pixinguinha");
-            using var telefone = new Telefone(servidor);
+            using var desvio = new Desvio(servidor);
+            using var telefone = new Telefone(servidor, desvio.Api);
             telefone.Entrar(medico);
 
             Assert.StartsWith("== QUALIFICAÇÕES", telefone.Fazer("tap user_perfil", "tap QUALIFICAÇÕES ACADÊMICAS"));
             telefone.Fazer("tap add", "type Qualificação = Residência em Radiologia", "type Local = USP", "pick Selecione o Ano = 2015");
+            desvio.Responder("Medico/NovaQualificacao");
+            Assert.EndsWith("alert Qualificação: Não foi possível incluir a atualização [Ok]", telefone.Fazer("tap SALVAR ALTERAÇÕES"));
+            desvio.Responder(null);
+            telefone.Fazer("answer Ok");
             Assert.EndsWith("alert Qualificação: Dados atualizados com sucesso [Ok]", telefone.Fazer("tap SALVAR ALTERAÇÕES"));
             Assert.Contains("row 1 Residência em Radiologia | 2015 | USP", telefone.Fazer("answer Ok"));
 
