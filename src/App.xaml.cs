@@ -87,7 +87,7 @@ namespace Dortanex
                     // so such notifications change nothing.
                     if (!string.IsNullOrWhiteSpace(firebaseKey) && horario.Ticks > 1)
                     {
-                        var db = Realm.GetInstance(new RealmConfiguration() { ShouldDeleteIfMigrationNeeded = true });
+                        using var db = Realm.GetInstance(new RealmConfiguration() { ShouldDeleteIfMigrationNeeded = true });
                         // An unknown key leaves canal null; the write then throws and the empty
                         // catch drops the notification.
                         var canal = Singletons.Canais.FirstOrDefault(c => c.FirebaseKey == firebaseKey);
@@ -121,7 +121,7 @@ namespace Dortanex
                     }
                     if (!string.IsNullOrWhiteSpace(firebaseKey) && horario.Ticks > 1)
                     {
-                        var db = Realm.GetInstance(new RealmConfiguration() { ShouldDeleteIfMigrationNeeded = true });
+                        using var db = Realm.GetInstance(new RealmConfiguration() { ShouldDeleteIfMigrationNeeded = true });
                         var canal = Singletons.Canais.FirstOrDefault(c => c.FirebaseKey == firebaseKey);
                         db.Write(() =>
                         {

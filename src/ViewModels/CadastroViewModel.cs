@@ -126,9 +126,11 @@ namespace Dortanex.ViewModels
                 return "Favor informar o nome completo";
 
             // Digits are stripped from the name and the result trimmed, written through Nome so
-            // the view shows the cleaned value. A name of only digits becomes empty here but has
-            // already passed the blank check.
+            // the view shows the cleaned value. A name of only digits becomes empty here and is
+            // refused as missing.
             Nome = new string(nome.Where(c => c < '0' || c > '9').ToArray()).Trim();
+            if (string.IsNullOrWhiteSpace(nome))
+                return "Favor informar o nome completo";
 
             if (string.IsNullOrWhiteSpace(celular))
                 return "Favor informar o número do celular";

@@ -97,7 +97,7 @@ namespace Dortanex.ViewModels
                 if (existe == null)
                 {
                     Singletons.Canais.Insert(0, canal);
-                    var realm = Realm.GetInstance(new RealmConfiguration() { ShouldDeleteIfMigrationNeeded = true });
+                    using var realm = Realm.GetInstance(new RealmConfiguration() { ShouldDeleteIfMigrationNeeded = true });
                     realm.Write(() => realm.Add(canal, false));
                 }
 

@@ -85,7 +85,7 @@ namespace Dortanex.ViewModels
 
         private async Task SelecionarFrenteCommandExecute()
         {
-            var file = await GetFileInfoAsync();
+            using var file = await GetFileInfoAsync();
 
             // Null when the sheet is cancelled or the media source is unavailable. The earlier
             // selection for this side is then kept.
@@ -97,20 +97,22 @@ namespace Dortanex.ViewModels
             imagemFrenteFileName = info.Name;
             // The upload uses the stream with rotation applied, while the preview below loads the
             // file from its path.
-            imageFrenteBase64 = Base64.ConvertTo(file.GetStreamWithImageRotatedForExternalStorage());
+            using (var stream = file.GetStreamWithImageRotatedForExternalStorage())
+                imageFrenteBase64 = Base64.ConvertTo(stream);
             DocumentoImagemFrente = ImageSource.FromFile(file.Path);
         }
 
         private async Task SelecionarVersoCommandExecute()
         {
-            var file = await GetFileInfoAsync();
+            using var file = await GetFileInfoAsync();
 
             if (file == null)
                 return;
 
             var info = new FileInfo(file.Path);
             imagemVersoFileName = info.Name;
-            imageVersoBase64 = Base64.ConvertTo(file.GetStreamWithImageRotatedForExternalStorage());
+            using (var stream = file.GetStreamWithImageRotatedForExternalStorage())
+                imageVersoBase64 = Base64.ConvertTo(stream);
             DocumentoImagemVerso = ImageSource.FromFile(file.Path);
         }
 

@@ -275,7 +275,7 @@ namespace Dortanex.ViewModels
         {
             keyboardHelper.HideKeyboard();
 
-            var result = await GetFileInfoAsync();
+            using var result = await GetFileInfoAsync();
             
             if (result == null)
                 return;
@@ -284,7 +284,8 @@ namespace Dortanex.ViewModels
             fileName = file.Name;
 
             // The image is encoded after rotation for storage so it is sent upright.
-            imageBase64 = Base64.ConvertTo(result.GetStreamWithImageRotatedForExternalStorage());
+            using (var stream = result.GetStreamWithImageRotatedForExternalStorage())
+                imageBase64 = Base64.ConvertTo(stream);
             filePath = result.Path;
 
             DocumentoImagem = ImageSource.FromFile(result.Path);
@@ -418,14 +419,16 @@ namespace Dortanex.ViewModels
         }
 
         /// <summary>
-        /// Puts all but the newest 20 service messages at the front of the list; with 20 or fewer
-        /// nothing is added.
+        /// Puts all but the newest 20 service messages that the list does not hold yet at its
+        /// front; with 20 or fewer nothing is added.
         /// </summary>
         public void MoreItens()
         {
-            for(var i = 0; i < MessagesService.Mensagens.Count() - 20; i++)
+            // Taken first: the list may be the service's own collection, which grows as it goes.
+            var anteriores = MessagesService.Mensagens.Take(MessagesService.Mensagens.Count() - 20).Except(Mensagens).ToList();
+            for(var i = 0; i < anteriores.Count; i++)
             {
-                Mensagens.Insert(i, MessagesService.Mensagens[i]);
+                Mensagens.Insert(i, anteriores[i]);
             }
 
             messagesLoaded = true;

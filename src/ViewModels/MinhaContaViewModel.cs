@@ -147,7 +147,7 @@ namespace Dortanex.ViewModels
         /// </summary>
         async Task SelecionarFotoCommandExecute()
         {
-            var foto = await GetFileInfoAsync();
+            using var foto = await GetFileInfoAsync();
             if (foto == null)
                 return;
 
@@ -156,7 +156,8 @@ namespace Dortanex.ViewModels
 
             // The upload payload comes from the plugin's rotation-corrected stream, while the
             // preview below reads the file as saved.
-            _imageBase64 = Base64.ConvertTo(foto.GetStreamWithImageRotatedForExternalStorage());
+            using (var stream = foto.GetStreamWithImageRotatedForExternalStorage())
+                _imageBase64 = Base64.ConvertTo(stream);
 
             DocumentoImagem = ImageSource.FromFile(foto.Path);
         }
@@ -351,6 +352,10 @@ namespace Dortanex.ViewModels
             // Removes digits and trims through the Nome setter, so the view shows the cleaned
             // value. For example, "Dr. João3 " becomes "Dr. João".
             Nome = new string(_nome.Where(c => c < '0' || c > '9').ToArray()).Trim();
+            if (string.IsNullOrWhiteSpace(_nome))
+            {
+                return "É obrigatório informar o nome";
+            }
 
             if (_especialidade == null)
             {

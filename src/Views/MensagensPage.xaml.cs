@@ -22,6 +22,10 @@ namespace Dortanex.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // OnDisappearing unsubscribes, so coming back from another page subscribes again;
+            // removing first keeps a single handler.
+            vm.MessagesService.SentMessageReceived -= MS_SentMessageReceived;
+            vm.MessagesService.SentMessageReceived += MS_SentMessageReceived;
             // Set on every appearance because vm is only assigned once BindingContext changes;
             // OnAppearing before that throws on null vm.
             this.vm.RefreshScrollDown = () =>
@@ -43,8 +47,8 @@ namespace Dortanex.Views
             base.OnDisappearing();
             if (vm != null && vm.MessagesService != null)
             {
-                // Pairs with the subscription in Handle_BindingContextChanged so a hidden page
-                // stops handling send confirmations.
+                // Pairs with the subscriptions in Handle_BindingContextChanged and OnAppearing so
+                // a hidden page stops handling send confirmations.
                 vm.MessagesService.SentMessageReceived -= MS_SentMessageReceived;
             }
         }
@@ -88,7 +92,7 @@ namespace Dortanex.Views
                 this.MensagensListView.ScrollTo(mensagem, Xamarin.Forms.ScrollToPosition.MakeVisible, true);
                 // A migration mismatch deletes the local database rather than throwing, so stored
                 // channel data can be lost.
-                var realm = Realms.Realm.GetInstance(new Realms.RealmConfiguration { ShouldDeleteIfMigrationNeeded = true });
+                using var realm = Realms.Realm.GetInstance(new Realms.RealmConfiguration { ShouldDeleteIfMigrationNeeded = true });
                 realm.Write(() =>
                 {
                     vm.Canal.UltimaMensagemTexto = mensagem.Texto;

@@ -57,7 +57,7 @@ namespace Plugin.Media.Abstractions
         public PhotoSize PhotoSize { get; set; }
     }
 
-    public class MediaFile
+    public class MediaFile : System.IDisposable
     {
         public MediaFile(string path)
         {
@@ -67,5 +67,10 @@ namespace Plugin.Media.Abstractions
         public string Path { get; }
 
         public Stream GetStreamWithImageRotatedForExternalStorage() => File.OpenRead(Path);
+
+        /// <summary>Each stream is opened for its caller, who closes it, so the file holds nothing open.</summary>
+        public void Dispose()
+        {
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace Realms
         public bool ShouldDeleteIfMigrationNeeded { get; set; }
     }
 
-    public class Realm
+    public class Realm : IDisposable
     {
         static readonly Dictionary<Type, List<RealmObject>> store = new Dictionary<Type, List<RealmObject>>();
 
@@ -46,6 +46,11 @@ namespace Realms
         {
             lock (store)
                 return Objects(typeof(T)).Cast<T>().ToList().AsQueryable();
+        }
+
+        /// <summary>The store lives as long as the app, so an instance holds nothing to close.</summary>
+        public void Dispose()
+        {
         }
 
         static List<RealmObject> Objects(Type type)

@@ -57,20 +57,28 @@ namespace Dortanex.Tests
             Assert.EndsWith(".png", anexo);
 
             Assert.Equal("== \nimage " + foto, telefone.Fazer("row 1"));
+            // Back from the image, a sent message still becomes the conversation's last one, kept
+            // on the phone for when the list cannot be fetched.
+            telefone.Fazer("back", "type = Chegou o laudo?", "tap image 2", "network off");
+            Assert.Contains("| Chegou o laudo? |", telefone.Fazer("back"));
             telefone.Reiniciar();
             Assert.Equal("== \nimage " + anexo, telefone.Fazer("row 1", "row 1"));
         }
 
         [Fact]
-        public void SemRedeAMensagemNaoEhEnviada()
+        public void SemRedeOuComErroAMensagemNaoEhEnviada()
         {
             var medico = servidor.NovoMedico("Elza Soares");
             var canal = servidor.Conversa(medico, Radiologistas.Helena);
-            using var telefone = new Telefone(servidor);
+            using var desvio = new Desvio(servidor);
+            using var telefone = new Telefone(servidor, desvio.Api);
             telefone.Entrar(medico);
 
             telefone.Fazer("row 1", "network off", "type = Alguém aí?");
             Assert.EndsWith("alert Sem conexão: Não é possivel enviar mensagens enquanto offline [Ok]", telefone.Fazer("tap image 2"));
+            Assert.Contains("entry : Alguém aí?", telefone.Fazer("answer Ok"));
+            desvio.Responder("Chat/Mensagem");
+            Assert.EndsWith("alert Envio da Mensagem: Bad Gateway [Ok]", telefone.Fazer("network on", "tap image 2"));
             Assert.Contains("entry : Alguém aí?", telefone.Fazer("answer Ok"));
             Assert.Empty(servidor.Mensagens(canal).EnumerateArray());
         }
