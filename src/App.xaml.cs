@@ -205,7 +205,7 @@ namespace Dortanex
                     {
                         // The alert does not stop routing; the switch below still runs for status
                         // 5.
-                        if (Singletons.Usuario.Status == 5)
+                        if (Singletons.Usuario.Status == (int)CadastroStatus.Expirado)
                         {
                             await MainPage.DisplayAlert("Atenção", "Conta Expirada.\nContate o suporte@support.example" ,"Ok");
                         }

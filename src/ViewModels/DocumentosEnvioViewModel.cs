@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 
 using Dortanex.Helpers;
 using Dortanex.DataServices;
+using Dortanex.Models;
 
 using Xamarin.Forms;
 
@@ -213,7 +214,7 @@ namespace Dortanex.ViewModels
             // A blank reply means success. Any other text is shown to the user as the error.
             if (string.IsNullOrWhiteSpace(response))
             {
-                Singletons.Usuario.Status = 3;
+                Singletons.Usuario.Status = (int)Usuario.StatusUsuario.DocumentosEnviados;
                 await pageDialogService.DisplayAlertAsync("Documentação", "Documento enviado com sucesso.", "Ok");
                 // An absolute path replaces the navigation stack, so the user cannot go back to
                 // this screen.
