@@ -41,7 +41,7 @@ namespace Dortanex.ViewModels
         string imageBase64 = string.Empty;
         string fileName = string.Empty;
         string filePath = string.Empty;
-        string mesageText;
+        string messageText;
         ImageSource documentoImagem;
 
         DelegateCommand enviarCommand;
@@ -75,8 +75,8 @@ namespace Dortanex.ViewModels
 
         public string MessageText
         {
-            get => mesageText;
-            set => SetProperty(ref mesageText, value);
+            get => messageText;
+            set => SetProperty(ref messageText, value);
         }
 
         public ImageSource DocumentoImagem
@@ -259,7 +259,7 @@ namespace Dortanex.ViewModels
         async Task EnviarCommandExecute()
         {
             // A photo is sent through ObterImagemCommandExecute, so text is required here.
-            if (string.IsNullOrWhiteSpace(mesageText))
+            if (string.IsNullOrWhiteSpace(messageText))
                 return;
 
             if (!CrossConnectivity.Current.IsConnected)
@@ -301,7 +301,7 @@ namespace Dortanex.ViewModels
             msg.HorarioFormatado = DateTime.Now.ToString("HH:mm:ss");
             msg.RemetenteNome = Singletons.Usuario.Nome;
             msg.RemetenteUID = Singletons.Usuario.UsuarioUID;
-            msg.Texto = mesageText?.Trim();
+            msg.Texto = messageText?.Trim();
             msg.AnexoURL = filePath;
             msg.TipoMensagem = (int)TipoMensagem.Mensagem;
 
@@ -315,7 +315,7 @@ namespace Dortanex.ViewModels
             Mensagens.Add(msg);
             MessagesService.InvokeSentMessageReceived();
 
-            var ObjMensagem = new Dictionary<string, string>
+            var objMensagem = new Dictionary<string, string>
             {
                 { "UsuarioUID", msg.RemetenteUID },
                 { "CanalUID", canalUid },
@@ -326,10 +326,10 @@ namespace Dortanex.ViewModels
             };
 
             // Input is cleared at once but kept so it can be put back if sending fails.
-            string textoEnviar = mesageText;
+            string textoEnviar = messageText;
             MessageText = string.Empty;
 
-            var result = await MensagensService.EnviarMensagem(ObjMensagem);
+            var result = await MensagensService.EnviarMensagem(objMensagem);
             
             if(result.IsOk)
             {

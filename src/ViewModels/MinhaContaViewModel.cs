@@ -45,11 +45,11 @@ namespace Dortanex.ViewModels
             }
         }
 
-        ImageSource _documentoImage;
+        ImageSource _documentoImagem;
         public ImageSource DocumentoImagem
         {
-            get => _documentoImage;
-            set => SetProperty(ref _documentoImage, value);
+            get => _documentoImagem;
+            set => SetProperty(ref _documentoImagem, value);
         }
 
         string _nome;
@@ -253,8 +253,8 @@ namespace Dortanex.ViewModels
                 return;
             }
 
-            bool sucess = await Enviar();
-            if (!sucess)
+            bool success = await Enviar();
+            if (!success)
             {
                 return;
             }
@@ -263,9 +263,9 @@ namespace Dortanex.ViewModels
             // chosen file name differs from the stored one.
             if (_imagemFileName != Singletons.Usuario.Foto)
             {
-                sucess = await EnviarFoto();
+                success = await EnviarFoto();
 
-                if (!sucess)
+                if (!success)
                     return;
             }
 

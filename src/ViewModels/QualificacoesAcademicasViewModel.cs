@@ -62,7 +62,7 @@ namespace Dortanex.ViewModels
 
                 IsBusy = true;
 
-                var para = new NavigationParameters
+                var parameters = new NavigationParameters
                 {
                     { "QualificacaoAcademicaUID", qualificacao.QualificacaoAcademicaUID },
                     { "Descricao", qualificacao.Descricao },
@@ -72,7 +72,7 @@ namespace Dortanex.ViewModels
 
                 // Passes four keys; the form switches to edit mode because it receives more than
                 // one parameter.
-                await _navigationService.NavigateAsync("QualificacaoAcademicaPage", para);
+                await _navigationService.NavigateAsync("QualificacaoAcademicaPage", parameters);
 
                 IsBusy = false;
             });

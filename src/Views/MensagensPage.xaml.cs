@@ -24,8 +24,8 @@ namespace Dortanex.Views
             base.OnAppearing();
             // OnDisappearing unsubscribes, so coming back from another page subscribes again;
             // removing first keeps a single handler.
-            vm.MessagesService.SentMessageReceived -= MS_SentMessageReceived;
-            vm.MessagesService.SentMessageReceived += MS_SentMessageReceived;
+            vm.MessagesService.SentMessageReceived -= MessagesService_SentMessageReceived;
+            vm.MessagesService.SentMessageReceived += MessagesService_SentMessageReceived;
             // Set on every appearance because vm is only assigned once BindingContext changes;
             // OnAppearing before that throws on null vm.
             this.vm.RefreshScrollDown = () =>
@@ -49,7 +49,7 @@ namespace Dortanex.Views
             {
                 // Pairs with the subscriptions in Handle_BindingContextChanged and OnAppearing so
                 // a hidden page stops handling send confirmations.
-                vm.MessagesService.SentMessageReceived -= MS_SentMessageReceived;
+                vm.MessagesService.SentMessageReceived -= MessagesService_SentMessageReceived;
             }
         }
 
@@ -60,10 +60,10 @@ namespace Dortanex.Views
             {
                 return;
             }
-            vm.MessagesService.SentMessageReceived += MS_SentMessageReceived;
+            vm.MessagesService.SentMessageReceived += MessagesService_SentMessageReceived;
         }
 
-        private void MS_SentMessageReceived(object sender, EventArgs e)
+        private void MessagesService_SentMessageReceived(object sender, EventArgs e)
         {
             // A non-blank string sender is treated as a failed send: the spinner stops and nothing
             // is saved or scrolled.
