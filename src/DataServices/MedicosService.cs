@@ -74,7 +74,6 @@ namespace Dortanex.DataServices
             }
             catch (ApiException ex)
             {
-                ApiExceptionHelper.Mensagem(ex.Content);
                 return null;
             }
             catch (Exception ex)

@@ -41,7 +41,6 @@ namespace Dortanex.Helpers
             var time = dateTime.ToLocalTime().ToString("HH:mm");
 
             var now = DateTime.Now;
-            now = now.ToLocalTime();
 
             var diff = (now.Date - dateTime.ToLocalTime().Date).Days;
 

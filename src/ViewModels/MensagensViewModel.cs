@@ -111,7 +111,7 @@ namespace Dortanex.ViewModels
 
             // ShouldDeleteIfMigrationNeeded drops the local cache on schema change; messages are
             // fetched again from the server.
-            realm = Realm.GetInstance(new RealmConfiguration(null)
+            realm = Realm.GetInstance(new RealmConfiguration()
             {
                 ShouldDeleteIfMigrationNeeded = true
             });
@@ -383,17 +383,10 @@ namespace Dortanex.ViewModels
                 return null;
             }
 
-            var fileInfo = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
+            return await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
             {
                 PhotoSize = PhotoSize.Small
             });
-
-            if (fileInfo == null)
-            {
-                return null;
-            }
-
-            return fileInfo;
         }
 
         async Task<MediaFile> FotografarCommandExecute()
@@ -403,19 +396,12 @@ namespace Dortanex.ViewModels
                 return null;
             }
 
-            var fileInfo = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+            return await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
             {
                 Directory = "Dortanex",
                 Name = "documento.jpg",
-                PhotoSize = Plugin.Media.Abstractions.PhotoSize.Small
+                PhotoSize = PhotoSize.Small
             });
-
-            if (fileInfo == null)
-            {
-                return null;
-            }
-
-            return fileInfo;
         }
 
         /// <summary>

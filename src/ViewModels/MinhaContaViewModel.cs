@@ -192,15 +192,11 @@ namespace Dortanex.ViewModels
             {
                 // Gallery images are scaled to at most 1500 px on the longer side and recompressed
                 // at quality 30 before encoding.
-                var file = await CrossMedia.Current.PickPhotoAsync(new Plugin.Media.Abstractions.PickMediaOptions
+                return await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
                 {
                     MaxWidthHeight = 1500,
                     CompressionQuality = 30,
                 });
-                if (file is null)
-                    return null;
-
-                return file;
             }
             catch (Exception)
             {
@@ -221,17 +217,12 @@ namespace Dortanex.ViewModels
             }
 
             // Every camera shot is requested under the same directory and file name.
-            var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
+            return await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
             {
                 Directory = "Dortanex",
                 Name = "documento.jpg",
                 PhotoSize = PhotoSize.Small
             });
-
-            if (file is null)
-                return null;
-
-            return file;
         }
 
         async Task QualificacoesCommandExecute()

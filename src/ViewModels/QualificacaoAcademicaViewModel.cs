@@ -7,6 +7,7 @@ using Prism.Navigation;
 using Prism.Services;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Dortanex.ViewModels
@@ -88,7 +89,7 @@ namespace Dortanex.ViewModels
             }
         }
 
-        async System.Threading.Tasks.Task SalvarQualificacaoCommandExecute()
+        async Task SalvarQualificacaoCommandExecute()
         {
             if (string.IsNullOrWhiteSpace(_uid))
             {
@@ -100,7 +101,7 @@ namespace Dortanex.ViewModels
             }
         }
 
-        async System.Threading.Tasks.Task IncluirQualificacao()
+        async Task IncluirQualificacao()
         {
             // Raising IsBusy disables save while the request runs, so a double tap does not send
             // twice.
@@ -126,7 +127,7 @@ namespace Dortanex.ViewModels
             }
         }
 
-        async System.Threading.Tasks.Task AtualizarQualificacao()
+        async Task AtualizarQualificacao()
         {
             IsBusy = true;
             var dic = new Dictionary<string, string>();

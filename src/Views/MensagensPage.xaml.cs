@@ -67,7 +67,7 @@ namespace Dortanex.Views
         {
             // A non-blank string sender is treated as a failed send: the spinner stops and nothing
             // is saved or scrolled.
-            if (!string.IsNullOrWhiteSpace((sender as string)))
+            if (!string.IsNullOrWhiteSpace(sender as string))
             {
                 this.busyIndicator.IsRunning = false;
                 busyIndicator.IsVisible = false;
@@ -89,7 +89,7 @@ namespace Dortanex.Views
                 }
                 mensagem.CanalUID = vm.Canal.CanalUID;
                 mensagem.Texto = mensagem.Texto.Trim();
-                this.MensagensListView.ScrollTo(mensagem, Xamarin.Forms.ScrollToPosition.MakeVisible, true);
+                this.MensagensListView.ScrollTo(mensagem, ScrollToPosition.MakeVisible, true);
                 // A migration mismatch deletes the local database rather than throwing, so stored
                 // channel data can be lost.
                 using var realm = Realms.Realm.GetInstance(new Realms.RealmConfiguration { ShouldDeleteIfMigrationNeeded = true });
