@@ -8,9 +8,3 @@ internal class RealmModuleInitializer {
     /// </summary>
     public static void Initialize() => RealmSchema.AddDefaultTypes(new[] { typeof(Dortanex.Models.Canal), typeof(Dortanex.Models.Mensagem) });
 }
-
-internal class ProcessedByFody
-{
-    internal const string FodyVersion = "2.4.6.0";
-    internal const string RealmWeaver = "3.0.0.0";
-}

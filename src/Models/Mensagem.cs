@@ -11,26 +11,26 @@ namespace Dortanex.Models
     /// </summary>
     public class Mensagem : RealmObject
     {
-        [Preserve, WovenProperty]
+        [Preserve]
         public string MensagemUID { get; set; }
 
-        [JsonProperty("DataCadastro"), WovenProperty, Preserve]
+        [JsonProperty("DataCadastro"), Preserve]
         public DateTimeOffset Horario { get; set; }
 
         // quando as mensagens virão do servidor, vai como UsuarioUID
-        [JsonProperty("UsuarioUID"), WovenProperty, Preserve]
+        [JsonProperty("UsuarioUID"), Preserve]
         public string RemetenteUID { get; set; }
 
-        [JsonProperty("TipoMensagemID"), Preserve, WovenProperty]
+        [JsonProperty("TipoMensagemID"), Preserve]
         public byte TipoMensagem { get; set; }
 
-        [JsonProperty("NomeRemetente"), Preserve, WovenProperty]
+        [JsonProperty("NomeRemetente"), Preserve]
         public string RemetenteNome { get; set; }
 
-        [JsonProperty("Mensagem"), Preserve, WovenProperty]
+        [JsonProperty("Mensagem"), Preserve]
         public string Texto { get; set; }
 
-        [Preserve, WovenProperty]
+        [Preserve]
         public string AnexoURL { get; set; }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Dortanex.Models
         /// </summary>
         public bool IsIncoming => Singletons.Usuario.UsuarioUID.ToUpper() != RemetenteUID.ToUpper();
 
-        [Preserve, WovenProperty]
+        [Preserve]
         public string CanalUID { get; set; }
 
         /// <summary>

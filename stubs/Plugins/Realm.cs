@@ -70,11 +70,6 @@ namespace Realms
     public class PreserveAttribute : Attribute
     {
     }
-
-    [AttributeUsage(AttributeTargets.Property)]
-    public class WovenPropertyAttribute : Attribute
-    {
-    }
 }
 
 namespace Realms.Schema
